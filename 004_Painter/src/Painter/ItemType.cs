@@ -1,0 +1,10 @@
+namespace Painter.Common
+{
+   public enum ItemType
+   {
+        Line,
+       RectAngle,
+       Circle
+   }
+    
+}
