@@ -630,7 +630,7 @@ namespace Painter
 					Point currentPoint = myPicture.PointToClient(Cursor.Position);
 					ptx_new = currentPoint.X;
 					pty_new = currentPoint.Y;
-					ItemType itemType = ItemType.Rectangle;
+					ItemType itemType = ItemType.RectAngle;
 					MyItem item = ItemFactory.CreateItem(itemType,new object[]{ptx_start,pty_start,ptx_new,pty_new,pencolor,penwidth,penstyle});
 					Items.Add(item);
 				}
@@ -653,7 +653,7 @@ namespace Painter
 					Point currentPoint = myPicture.PointToClient(Cursor.Position);
 					ptx_new = currentPoint.X;
 					pty_new = currentPoint.Y;
-					ItemType itemType = ItemType.Ellipse;
+					ItemType itemType = ItemType.Circle;
 					MyItem item = ItemFactory.CreateItem(itemType,new object[]{ptx_start,pty_start,ptx_new,pty_start+ptx_new-ptx_start,pencolor,penwidth,penstyle});
 					Items.Add(item);
 				}
