@@ -362,7 +362,7 @@ namespace DLTool
 		public string GetClipText()
 		{
 			IDataObject ClipData = Clipboard.GetDataObject();
-			if (ClipData.GetDataPresent(DataFormats.UnicodeText)) 
+			if (ClipData != null && ClipData.GetDataPresent(DataFormats.UnicodeText)) 
 			{
 				string clip = ClipData.GetData(DataFormats.UnicodeText).ToString();
 				clip = clip.Trim();
