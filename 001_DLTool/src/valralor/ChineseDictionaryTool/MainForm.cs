@@ -340,7 +340,8 @@ namespace DLTool
 			string lastClipText = "";
 			while (true)
 			{
-				if (m_enabled)
+				if (m_enabled && IsHandleCreated)
+					Invoke((MethodInvoker)delegate
 				{
 					string text  = GetClipText();
 					if (text != lastClipText && text != String.Empty) 
@@ -350,7 +351,7 @@ namespace DLTool
 							this.WindowState = FormWindowState.Normal;
 					}
 					lastClipText = text;
-				}
+				});
 				Thread.Sleep( m_pollRate );
 			}
 		}
