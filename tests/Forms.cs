@@ -21,6 +21,8 @@ static class Forms
 		o.GetType().GetField(name, All).SetValue(o, value);
 	}
 
+	static Exception failure;
+
 	public static object Call(object o, string name, params object[] args)
 	{
 		try
@@ -31,6 +33,13 @@ static class Forms
 		{
 			throw e.InnerException;
 		}
+		finally
+		{
+			Exception e = failure;
+			failure = null;
+			if (e != null)
+				throw e;
+		}
 	}
 
 	/// <summary>Raises a handler that takes (sender, EventArgs).</summary>
@@ -39,20 +48,32 @@ static class Forms
 		Call(o, handler, null, EventArgs.Empty);
 	}
 
-	/// <summary>Acts on the next modal dialog the form opens, as its user would.</summary>
+	/// <summary>Acts on the next modal dialog the form opens, as its user would; a failure there
+	/// closes the dialog and is thrown by the Call that opened it.</summary>
 	public static void Answer(Action<Form> act)
 	{
 		Timer timer = new Timer();
 		timer.Interval = 100;
 		timer.Tick += delegate
 		{
-			foreach (Form f in Application.OpenForms)
+			for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+			{
+				Form f = Application.OpenForms[i];
 				if (f.Modal && f.Visible)
 				{
 					timer.Stop();
-					act(f);
+					try
+					{
+						act(f);
+					}
+					catch (Exception e)
+					{
+						failure = e;
+						f.Close();
+					}
 					return;
 				}
+			}
 		};
 		timer.Start();
 	}
