@@ -70,6 +70,8 @@ namespace WebBrowser
 		public MainForm()
 		{
 			InitializeComponent();
+			VisitedList = new ArrayList();
+			FormerListFile = Path.Combine(Application.StartupPath, "FormerList.txt");
 		}
 
 
