@@ -424,7 +424,7 @@ namespace WebBrowser
 			this.mainTabCtrl.SelectedIndex = 0;
 			this.mainTabCtrl.Size = new System.Drawing.Size(560, 232);
 			this.mainTabCtrl.TabIndex = 8;
-			this.mainTabCtrl.DoubleClick += new System.EventHandler(this.mainTabCtrl_DoubleClick);
+			this.mainTabCtrl.DoubleClick += new System.EventHandler(this.MainForm_DoubleClick);
 			this.mainTabCtrl.SelectedIndexChanged += new System.EventHandler(this.mainTabCtrl_SelectedIndexChanged);
 			// 
 			// btnCloseCurrent
@@ -593,6 +593,7 @@ namespace WebBrowser
 			newWebBrowser.StatusTextChange+=new AxSHDocVw.DWebBrowserEvents2_StatusTextChangeEventHandler(this.mainBrowser_StatusTextChange);
 			newWebBrowser.TitleChange+=new AxSHDocVw.DWebBrowserEvents2_TitleChangeEventHandler(this.mainBrowser_TitleChange);
 			newWebBrowser.CommandStateChange+=new AxSHDocVw.DWebBrowserEvents2_CommandStateChangeEventHandler(this.mainBrowser_CommandStateChange);
+			newWebBrowser.WindowClosing+=new AxSHDocVw.DWebBrowserEvents2_WindowClosingEventHandler(this.mainBrowser_WindowClosing);
 			mainTabCtrl.TabPages.Add(webBrowserTabPage); 
 			mainTabCtrl.SelectedTab=webBrowserTabPage;
 			return newWebBrowser;
