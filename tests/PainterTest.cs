@@ -261,7 +261,7 @@ public class ShapeRulesTest
 			Assert.Equal(40, Distance(rect.X3, rect.Y3, rect.X4, rect.Y4), 3);
 			Assert.Equal(30, Distance(rect.X4, rect.Y4, rect.X1, rect.Y1), 3);
 			Assert.Equal(50, Distance(rect.X1, rect.Y1, rect.X3, rect.Y3), 3);
-			Assert.Equal((rect.Y3 - rect.Y1) / (rect.X3 - rect.X1), 47f / 30, 3);
+			Assert.Equal(47f / 30, (rect.Y3 - rect.Y1) / (rect.X3 - rect.X1), 3);
 
 			MyLine line = (MyLine)Create(ItemType.Line, 0, 0, 30, 40);
 			line.Rotate(g, -10, 0, Color.White);
