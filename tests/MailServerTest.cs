@@ -37,18 +37,28 @@ public class MailServerTest : IDisposable
 			Directory.Delete(boxes, true);
 	}
 
+	/// <summary>Sends a command right after connecting. The service reads only what has come by
+	/// the time it accepts the connection; a command that came later is never read, so send it again.</summary>
 	string Send(string command)
 	{
-		using (TcpClient client = new TcpClient())
-		{
-			client.Connect(address, 5220);
-			NetworkStream stream = client.GetStream();
-			byte[] bytes = Encoding.ASCII.GetBytes(command);
-			stream.Write(bytes, 0, bytes.Length);
-			stream.ReadTimeout = 10000;
-			byte[] answer = new byte[4096];
-			return Encoding.ASCII.GetString(answer, 0, stream.Read(answer, 0, answer.Length));
-		}
+		byte[] bytes = Encoding.ASCII.GetBytes(command), answer = new byte[4096];
+		for (int tries = 1; ; tries++)
+			using (TcpClient client = new TcpClient())
+			{
+				client.Connect(address, 5220);
+				NetworkStream stream = client.GetStream();
+				stream.Write(bytes, 0, bytes.Length);
+				stream.ReadTimeout = 5000;
+				try
+				{
+					return Encoding.ASCII.GetString(answer, 0, stream.Read(answer, 0, answer.Length));
+				}
+				catch (IOException)
+				{
+					if (tries == 3)
+						throw;
+				}
+			}
 	}
 
 	string Box(string name)
