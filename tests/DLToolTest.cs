@@ -30,23 +30,19 @@ public class DictionaryFiles : IDisposable
 		Environment.CurrentDirectory = home;
 		Directory.Delete(folder, true);
 	}
-
-	protected static string Found(ArrayList matches)
-	{
-		string res = "";
-		foreach (object match in matches)
-			res += match + "\n";
-		return res;
-	}
 }
 
 public class DictionaryTest : DictionaryFiles
 {
 	readonly Dictionary dictionary = new Dictionary();
 
+	/// <summary>The matches as MainForm.Lookup shows them.</summary>
 	string Lookup(string text, Dictionary.MatchMode mode)
 	{
-		return Found(dictionary.Lookup(text, mode));
+		string res = "";
+		foreach (object match in dictionary.Lookup(text, mode))
+			res += match + "\n";
+		return res;
 	}
 
 	[Fact]
