@@ -89,6 +89,13 @@ public class PainterTest : IDisposable
 		MyCircle circle = (MyCircle)Items[2];
 		Assert.Equal(new float[] { 400, 100, 460, 160 }, new float[] { circle.X1, circle.Y1, circle.X2, circle.Y2 });
 		Assert.Equal(Color.Black, line.BorderColor);
+
+		using (Bitmap screen = new Bitmap(800, 600))
+		{
+			using (Graphics g = Graphics.FromImage(screen))
+				Forms.Call(form, "myPicture_Paint", canvas, new PaintEventArgs(g, new Rectangle(0, 0, 800, 600)));
+			Assert.Equal(Color.Black.ToArgb(), screen.GetPixel(250, 50).ToArgb());
+		}
 	}
 
 	[Fact]
@@ -109,7 +116,7 @@ public class PainterTest : IDisposable
 		Assert.Equal(new float[] { 20, 30, 120, 30 }, new float[] { line.X1, line.Y1, line.X2, line.Y2 });
 		Assert.Equal(200, rect.X1);
 
-		Button("myPicture_MouseDown", MouseButtons.Left);
+		Button("myPicture_MouseDown", MouseButtons.Left | MouseButtons.Right);
 		MoveTo(20, 130);
 		Assert.Equal(20, line.X1);
 		Assert.Equal(20, line.X2, 3);
@@ -130,12 +137,14 @@ public class PainterTest : IDisposable
 		Forms.Get<SaveFileDialog>(form, "saveFileDialog1").FileName = pat;
 		Forms.Answer(d => Forms.Press(d, "Save"));
 		Forms.Click(form, "menu_FileSave_Click");
+		Draw("tbb_Rect", 200, 50, 300, 120);
+		Forms.Click(form, "menu_FileSave_Click");
 		Forms.Click(form, "menu_EditClear_Click");
 		Assert.Empty(Items);
 		Forms.Get<OpenFileDialog>(form, "openFileDialog1").FileName = pat;
 		Forms.Answer(d => Forms.Press(d, "Open"));
 		Forms.Click(form, "menu_FileOpen_Click");
-		Assert.Equal(2, Items.Count);
+		Assert.Equal(3, Items.Count);
 		Assert.Equal(110, ((MyLine)Items[0]).X2);
 		Assert.Equal(160, ((MyCircle)Items[1]).Y2);
 

@@ -457,7 +457,7 @@ namespace Painter
 
 		private void myPicture_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			PaintItems();
+			PaintItems(e.Graphics);
 		}
 
 
@@ -474,7 +474,7 @@ namespace Painter
 				if(e.Button==MouseButtons.Right && CursorState==ClickState.Free)
 					CursorState = ClickState.MoveBusy;
 				//旋转
-				else if(e.Button==MouseButtons.Left && CursorState==ClickState.MoveBusy)
+				else if((e.Button & MouseButtons.Left)==MouseButtons.Left && CursorState==ClickState.MoveBusy)
 					CursorState = ClickState.RotateBusy;	
 			}
 		}
@@ -713,6 +713,8 @@ namespace Painter
 					SaveFile();
 				}
 			}
+			else
+				SaveFile();
 		}
 
 		private void menu_FileSaveAs_Click(object sender, System.EventArgs e)
@@ -816,7 +818,11 @@ namespace Painter
 		//绘制画布中的元素
 		private void PaintItems()
 		{
-			Graphics g = this.myPicture.CreateGraphics();
+			PaintItems(this.myPicture.CreateGraphics());
+		}
+
+		private void PaintItems(Graphics g)
+		{
 			if(ImgFileName!=null && ImgFileName!="")
 			{
 				Image img = Image.FromFile(ImgFileName);
