@@ -277,6 +277,32 @@ public class MainFormTest : DictionaryFiles
 	}
 
 	[Fact]
+	public void CancelAfterARefusalKeepsEveryDictionary()
+	{
+		WriteDicts();
+		using (MainForm form = new MainForm())
+		{
+			Forms.Answer(d =>
+			{
+				Forms.Get<ListBox>(d, "m_listBox").SelectedIndex = 0;
+				Forms.Get<TextBox>(d, "m_nameTextBox").Text = "GB";
+				Forms.Answer(m => Forms.Press(m, "OK"));
+				Forms.Press(d, "完成");
+				Forms.Press(d, "取消");
+			});
+			Forms.Click(form, "m_manageDictionariesMenuItem_Click");
+
+			Assert.Equal(2, Forms.Get<ArrayList>(form, "m_dictDefs").Count);
+			MenuItem dicts = Item(form, "m_dictsMenuItem");
+			for (int i = 1; i >= 0; i--)
+			{
+				Forms.Call(form, "DictionaryMenuItem_Click", dicts.MenuItems[i], EventArgs.Empty);
+				Assert.True(dicts.MenuItems[i].Checked);
+			}
+		}
+	}
+
+	[Fact]
 	public void SavedOptionsAreRestoredAtTheNextStart()
 	{
 		WriteDicts();

@@ -48,7 +48,7 @@ namespace DLTool
 		public ManageDictionariesForm(System.Collections.ArrayList dictDefs)
 		{
 			InitializeComponent();
-			DictionaryDefinitions = dictDefs;
+			DictionaryDefinitions = new System.Collections.ArrayList(dictDefs);
             foreach (object definition in dictDefs)
             {
                 m_listBox.Items.Add(new DictDefListItem(definition as DictionaryDefinition));
