@@ -110,6 +110,8 @@ public class WebBrowserTest : IDisposable
 		Forms.Click(form, "menu_FileNew_Click");
 		Assert.Equal(3, Tabs.TabCount);
 		Type(b, '\r');
+		Control browser = Tabs.SelectedTab.Controls[0];
+		Assert.Equal(browser.ClientSize, browser.Controls[0].Size);
 		Tabs.SelectedIndex = 0;
 		Assert.Equal(a, Address.Text);
 		Tabs.SelectedIndex = 1;
@@ -139,6 +141,8 @@ public class WebBrowserTest : IDisposable
 	[Fact]
 	public void ToolbarGoesBackForwardRefreshesAndHome()
 	{
+		Toolbar("tbb_Refresh");
+		Assert.Equal("about:blank", Address.Text);
 		Type(a, '\r');
 		Type(b, '\r');
 		Toolbar("tbb_Back");
@@ -165,6 +169,10 @@ public class WebBrowserTest : IDisposable
 		Forms.Click(form, "menu_EditSelAll_Click");
 		Forms.Click(form, "menu_EditCopy_Click");
 		Assert.Equal("Text of Page A", Clipboard.GetText());
+		Forms.Click(form, "menu_EditCut_Click");
+		Clipboard.SetText("pasted");
+		Forms.Click(form, "menuEditPaste_Click");
+		Assert.Equal("Text of Page A", Tabs.SelectedTab.Controls[0].Controls[0].Text);
 
 		Type("javascript:window.close()", '\r');
 		Assert.False(form.Visible);

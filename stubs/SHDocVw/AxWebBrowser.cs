@@ -39,6 +39,13 @@ namespace AxSHDocVw
 			Controls.Add(page);
 		}
 
+		protected override void OnSizeChanged(EventArgs e)
+		{
+			base.OnSizeChanged(e);
+			// Mono does not always lay the docked page box out again
+			page.Size = ClientSize;
+		}
+
 		public AxHost.State OcxState { get; set; }
 
 		public bool RegisterAsBrowser { get; set; }
@@ -105,7 +112,8 @@ namespace AxSHDocVw
 
 		public void CtlRefresh()
 		{
-			Go(current);
+			if (current >= 0)
+				Go(current);
 		}
 
 		public void GoHome()
@@ -123,13 +131,11 @@ namespace AxSHDocVw
 			switch (cmdID)
 			{
 				case SHDocVw.OLECMDID.OLECMDID_CUT:
-					page.Cut();
+				case SHDocVw.OLECMDID.OLECMDID_PASTE:
+					// a page can't be edited
 					break;
 				case SHDocVw.OLECMDID.OLECMDID_COPY:
 					page.Copy();
-					break;
-				case SHDocVw.OLECMDID.OLECMDID_PASTE:
-					page.Paste();
 					break;
 				case SHDocVw.OLECMDID.OLECMDID_SELECTALL:
 					page.SelectAll();
