@@ -6,10 +6,11 @@ using System.Net;
 using System.Net.Sockets;
 using System.ServiceProcess;
 using System.Text;
+using System.Threading;
 using Xunit;
 using ZalraFen.MailServer;
 
-/// <summary>Runs the service as the service manager does, with stubs/ on PATH for cmd.exe and winpop.</summary>
+/// <summary>Runs the service as the service manager does, with stubs/ on PATH for winpop.</summary>
 public class MailServerTest : IDisposable
 {
 	readonly string boxes = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -37,28 +38,19 @@ public class MailServerTest : IDisposable
 			Directory.Delete(boxes, true);
 	}
 
-	/// <summary>Sends a command right after connecting. The service reads only what has come by
-	/// the time it accepts the connection; a command that came later is never read, so send it again.</summary>
-	string Send(string command)
+	/// <summary>Connects, waits the pause given, sends a command and reads the answer.</summary>
+	string Send(string command, int pause = 0)
 	{
 		byte[] bytes = Encoding.ASCII.GetBytes(command), answer = new byte[4096];
-		for (int tries = 1; ; tries++)
-			using (TcpClient client = new TcpClient())
-			{
-				client.Connect(address, 5220);
-				NetworkStream stream = client.GetStream();
-				stream.Write(bytes, 0, bytes.Length);
-				stream.ReadTimeout = 5000;
-				try
-				{
-					return Encoding.ASCII.GetString(answer, 0, stream.Read(answer, 0, answer.Length));
-				}
-				catch (IOException)
-				{
-					if (tries == 3)
-						throw;
-				}
-			}
+		using (TcpClient client = new TcpClient())
+		{
+			client.Connect(address, 5220);
+			NetworkStream stream = client.GetStream();
+			Thread.Sleep(pause);
+			stream.Write(bytes, 0, bytes.Length);
+			stream.ReadTimeout = 5000;
+			return Encoding.ASCII.GetString(answer, 0, stream.Read(answer, 0, answer.Length));
+		}
 	}
 
 	string Box(string name)
@@ -74,6 +66,8 @@ public class MailServerTest : IDisposable
 		Assert.Equal("secret", Box("bob"));
 		Assert.Equal("Create User Fail!", Send("Add bob other"));
 		Assert.Equal("secret", Box("bob"));
+		// a command that comes a while after the connection is still answered
+		Assert.Equal("Create User OK!", Send("Add carol secret", 1500));
 	}
 
 	[Fact]
@@ -92,6 +86,9 @@ public class MailServerTest : IDisposable
 		Send("Add bob secret");
 		Assert.Equal("ChangePwd OK!", Send("ChangePwd bob other"));
 		Assert.Equal("other", Box("bob"));
+		// the command is the first word: a password holding another command's name changes nothing else
+		Assert.Equal("ChangePwd OK!", Send("ChangePwd bob Deleted"));
+		Assert.Equal("Deleted", Box("bob"));
 	}
 
 	[Fact]

@@ -81,8 +81,8 @@ namespace ZalraFen.MailServer
 		/// </summary>
 		protected override void OnStop()
 		{
-			tcplsn.Stop();
 			IsRunning = false;
+			tcplsn.Stop();
 			try
 			{
 			  lsnThread.Abort();
@@ -104,6 +104,8 @@ namespace ZalraFen.MailServer
 				client = tcplsn.AcceptTcpClient();
 				
 				NetworkStream ns = client.GetStream();
+				// 等待客户端发来命令
+				client.Client.Poll( 5000000, SelectMode.SelectRead );
 				while( ns.CanRead && ns.DataAvailable )
 				{
 				  try
@@ -114,11 +116,11 @@ namespace ZalraFen.MailServer
 					  string str = System.Text.Encoding.ASCII.GetString( ReadBytes, 0, readCount );
 					  str = str.Trim();
 					  System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo(); 
-					  psi.FileName = "cmd.exe"; 
+					  psi.FileName = "winpop"; 
 					  psi.UseShellExecute = false; 
 					  psi.RedirectStandardOutput = true; 
 					  psi.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-					  if( str.IndexOf("Add") >= 0 )
+					  if( str.IndexOf("Add") == 0 )
 					  {
 						  string[] arr = str.Split(' ');
 						  string userName = arr[1];
@@ -126,10 +128,11 @@ namespace ZalraFen.MailServer
 						  string strcmd;
 						  if( IsSafeArgument(userName) && IsSafeArgument(passWord) )
 						  {
-							  psi.Arguments = String.Format("/c winpop add {0} /createuser {1}", userName, passWord );
+							  psi.Arguments = String.Format("add {0} /createuser {1}", userName, passWord );
 							  System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi);
 							  p.WaitForExit();
 							  string strret = p.StandardOutput.ReadToEnd();
+							  p.Close();
 							  if( strret.IndexOf("successfully") < 0 )
 								  strcmd = "Create User Fail!";
 							  else
@@ -140,17 +143,18 @@ namespace ZalraFen.MailServer
 						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( strcmd );
 						  ns.Write(WriteBytes,0,WriteBytes.Length);
 					  }
-					  else if( str.IndexOf("Delete") >= 0 )
+					  else if( str.IndexOf("Delete") == 0 )
 					  {
 						  string[] arr = str.Split(' ');
 						  string userName = arr[1];
 						  string strcmd;
 						  if( IsSafeArgument(userName) )
 						  {
-							  psi.Arguments = String.Format("/c winpop del {0} /deleteuser", userName );
+							  psi.Arguments = String.Format("del {0} /deleteuser", userName );
 							  System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi);
 							  p.WaitForExit();
 							  string strret = p.StandardOutput.ReadToEnd();
+							  p.Close();
 							  if( strret.IndexOf("successfully") < 0 )
 								  strcmd = "Delete User Fail!";
 							  else
@@ -161,7 +165,7 @@ namespace ZalraFen.MailServer
 						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( strcmd );
 						  ns.Write(WriteBytes,0,WriteBytes.Length);
 					  }
-					  else if( str.IndexOf("ChangePwd") >= 0 )
+					  else if( str.IndexOf("ChangePwd") == 0 )
 					  {
 						  string[] arr = str.Split(' ');
 						  string userName = arr[1];
@@ -169,10 +173,11 @@ namespace ZalraFen.MailServer
 						  string strcmd;
 						  if( IsSafeArgument(userName) && IsSafeArgument(passWord) )
 						  {
-							  psi.Arguments = String.Format("/c winpop changepwd {0} {1}", userName, passWord );
+							  psi.Arguments = String.Format("changepwd {0} {1}", userName, passWord );
 							  System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi);
 							  p.WaitForExit();
 							  string strret = p.StandardOutput.ReadToEnd();
+							  p.Close();
 							  if( strret.IndexOf("problem") < 0 )
 								  strcmd = "ChangePwd OK!";
 							  else
@@ -190,6 +195,7 @@ namespace ZalraFen.MailServer
 					 ns.Write(WriteBytes,0,WriteBytes.Length);
 				  }
 				 }
+				client.Close();
 			}
             Thread.Sleep(1000);
 		   }
