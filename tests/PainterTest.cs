@@ -164,6 +164,33 @@ public class PainterTest : IDisposable
 		Forms.Click(form, "menu_FileOpen_Click");
 		Assert.Equal(bmp, Forms.Get<string>(form, "ImgFileName"));
 
+		// a picture keeps its size; after it is opened 保存 asks where, and an export holds the picture
+		string picture = Path.Combine(folder, "picture.bmp"), copy = Path.Combine(folder, "copy.BMP");
+		using (Bitmap blue = new Bitmap(200, 150))
+		{
+			using (Graphics g = Graphics.FromImage(blue))
+				g.Clear(Color.Blue);
+			blue.Save(picture, System.Drawing.Imaging.ImageFormat.Bmp);
+		}
+		Forms.Get<OpenFileDialog>(form, "openFileDialog1").FileName = picture;
+		Forms.Answer(d => Forms.Press(d, "Open"));
+		Forms.Click(form, "menu_FileOpen_Click");
+		Forms.Click(form, "menu_EditClear_Click");
+		Draw("tbb_Line", 10, 20, 110, 20);
+		bool asked = false;
+		Forms.Answer(d => { asked = true; d.Close(); });
+		Forms.Click(form, "menu_FileSave_Click");
+		Assert.True(asked);
+		Forms.Get<SaveFileDialog>(form, "saveFileDialog1").FileName = copy;
+		Forms.Answer(d => Forms.Press(d, "Save"));
+		Forms.Click(form, "menu_FileSaveAs_Click");
+		using (Bitmap image = new Bitmap(copy))
+		{
+			Assert.Equal(new Size(200, 150), image.Size);
+			Assert.Equal(Color.Blue.ToArgb(), image.GetPixel(60, 40).ToArgb());
+			Assert.Equal(Color.Black.ToArgb(), image.GetPixel(60, 20).ToArgb());
+		}
+
 		Forms.Answer(d =>
 		{
 			Forms.Get<NumericUpDown>(d, "nu_Width").Value = 300;
@@ -173,6 +200,15 @@ public class PainterTest : IDisposable
 		Forms.Click(form, "menu_FileNew_Click");
 		Assert.Empty(Items);
 		Assert.Equal(new Size(300, 200), canvas.Size);
+		using (Bitmap screen = new Bitmap(300, 200))
+		{
+			using (Graphics g = Graphics.FromImage(screen))
+			{
+				g.Clear(Color.White);
+				Forms.Call(form, "myPicture_Paint", canvas, new PaintEventArgs(g, new Rectangle(0, 0, 300, 200)));
+			}
+			Assert.Equal(Color.White.ToArgb(), screen.GetPixel(60, 40).ToArgb());
+		}
 	}
 
 	[Fact]
@@ -275,6 +311,18 @@ public class ShapeRulesTest
 			MyLine line = (MyLine)Create(ItemType.Line, 0, 0, 30, 40);
 			line.Rotate(g, -10, 0, Color.White);
 			Assert.Equal(new float[] { 0, 0, -50, 0 }, new float[] { line.X1, line.Y1, line.X2, (float)Math.Round(line.Y2, 3) });
+		}
+
+		// a selected line that moves leaves nothing at its old place
+		using (Bitmap screen = new Bitmap(50, 50))
+		using (Graphics g = Graphics.FromImage(screen))
+		{
+			g.Clear(Color.White);
+			MyItem line = Create(ItemType.Line, 5, 10, 45, 10);
+			line.Select(g, Color.White);
+			line.Move(g, 0, 20, Color.White);
+			for (int x = 0; x < 50; x++)
+				Assert.Equal(Color.White.ToArgb(), screen.GetPixel(x, 10).ToArgb());
 		}
 	}
 

@@ -81,6 +81,7 @@ namespace Painter.Common
 				g.DrawEllipse(pen, X1, Y1, X2 - X1, Y2 - Y1);
 				DrawDeSelect = false;
 			}
+			pen.Dispose();
 		}
 
 		public override void Erase(System.Drawing.Graphics g, System.Drawing.Color bgColor)
@@ -89,6 +90,7 @@ namespace Painter.Common
 			pen.DashStyle = BorderStyle;
 
 			g.DrawEllipse(pen, X1, Y1, X2 - X1, Y2 - Y1);
+			pen.Dispose();
 		}
 
 		public override void Select(System.Drawing.Graphics g, System.Drawing.Color bgColor)
@@ -107,7 +109,10 @@ namespace Painter.Common
 		public override bool Contains(float x, float y)
 		{
 			double radius = Math.Sqrt(Math.Pow((x - X), 2) + Math.Pow((y - Y), 2));
-			if (radius < Radius + 2 + BorderWidth && radius > Radius - 2 - BorderWidth)
+			//椭圆在该点方向上的半径
+			double b = Math.Abs(Y1 - Y2) / 2;
+			double edge = Radius * b * radius / Math.Sqrt(Math.Pow(b * (x - X), 2) + Math.Pow(Radius * (y - Y), 2));
+			if (radius < edge + 2 + BorderWidth && radius > edge - 2 - BorderWidth)
 				return true;
 
 			return false;

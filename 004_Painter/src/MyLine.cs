@@ -72,14 +72,17 @@ namespace Painter.Common
 				SolidBrush b = new SolidBrush(SelectedColor);
 				g.FillEllipse(b, x1 - 2, y1 - 2, 4, 4);
 				g.FillEllipse(b, x2 - 2, y2 - 2, 4, 4);
+				b.Dispose();
 			}
 			else if (DrawDeSelect)
 			{
 				SolidBrush b = new SolidBrush(bgColor);
 				g.FillEllipse(b, x1 - 2, y1 - 2, 4, 4);
 				g.FillEllipse(b, x2 - 2, y2 - 2, 4, 4);
+				b.Dispose();
 				DrawDeSelect = false;
 			}
+			pen.Dispose();
 		}
 
 		public override void Erase(System.Drawing.Graphics g, System.Drawing.Color bgColor)
@@ -90,8 +93,11 @@ namespace Painter.Common
 			g.DrawLine(pen, X1, Y1, X2, Y2);
 			if (IsSelected)
 			{
-				pen.Color = SelectedColor;
-				g.DrawLine(pen, X1, Y1, X2, Y2);
+				//擦除选中时画出的端点
+				SolidBrush b = new SolidBrush(bgColor);
+				g.FillEllipse(b, x1 - 2, y1 - 2, 4, 4);
+				g.FillEllipse(b, x2 - 2, y2 - 2, 4, 4);
+				b.Dispose();
 			}
 			else if (DrawDeSelect)
 			{
@@ -99,6 +105,7 @@ namespace Painter.Common
 				g.DrawLine(pen, X1, Y1, X2, Y2);
 				DrawDeSelect = false;
 			}
+			pen.Dispose();
 		}
 
 		public override void Select(System.Drawing.Graphics g, System.Drawing.Color bgColor)

@@ -143,6 +143,7 @@ namespace Painter.Common
 				g.DrawPolygon(pen, new PointF[] { new PointF(x1, y1), new PointF(x2, y2), new PointF(x3, y3), new PointF(x4, y4) });
 				DrawDeSelect = false;
 			}
+			pen.Dispose();
 		}
 
 		public override void Erase(System.Drawing.Graphics g, System.Drawing.Color bgColor)
@@ -151,6 +152,7 @@ namespace Painter.Common
 			pen.DashStyle = BorderStyle;
 
 			g.DrawPolygon(pen, new PointF[] { new PointF(x1, y1), new PointF(x2, y2), new PointF(x3, y3), new PointF(x4, y4) });
+			pen.Dispose();
 		}
 
 		public override void Select(System.Drawing.Graphics g, System.Drawing.Color bgColor)
@@ -197,7 +199,7 @@ namespace Painter.Common
 
 			//线段13与X正轴的夹角
 			double tgA = Math.Atan((Y3 - Y1) / (X3 - X1));
-			if (X3 > X1)
+			if (X3 >= X1)
 			{
 				X2 = X1 + (float)(L12 * Math.Cos(tgA + A5));
 				Y2 = Y1 + (float)(L12 * Math.Sin(tgA + A5));

@@ -497,6 +497,7 @@ namespace Painter
 					if(item!=null && item.IsSelected)
 						item.Move(g, movex_new-movex_old, movey_new-movey_old, myPicture.BackColor);
 				}
+				g.Dispose();
 				PaintItems();
 			}
 			else if(tbb_Cursor.Pushed && CursorState == ClickState.RotateBusy)
@@ -512,6 +513,7 @@ namespace Painter
 					if(item!=null && item.IsSelected)
 						item.Rotate(g, movex_new, movey_new, myPicture.BackColor);
 				}
+				g.Dispose();
 				PaintItems();
 			}
 			else if(CursorState == ClickState.DrawBusy)
@@ -528,6 +530,8 @@ namespace Painter
 					g.DrawLine(p,this.ptx_start,this.pty_start,this.ptx_old,this.pty_old);
 					p.Color = pencolor;
 					g.DrawLine(p,this.ptx_start,this.pty_start,this.ptx_new,this.pty_new);
+					p.Dispose();
+					g.Dispose();
 				}
 				else if(tbb_Rect.Pushed)
 				{
@@ -537,6 +541,8 @@ namespace Painter
 					g.DrawRectangle(p,this.ptx_start,this.pty_start,this.ptx_old-this.ptx_start,this.pty_old-this.pty_start);
 					p.Color = pencolor;
 					g.DrawRectangle(p,this.ptx_start,this.pty_start,this.ptx_new-this.ptx_start,this.pty_new-this.pty_start);
+					p.Dispose();
+					g.Dispose();
 				}
 				else if(tbb_Circle.Pushed)
 				{
@@ -546,6 +552,8 @@ namespace Painter
 					g.DrawEllipse(p,this.ptx_start,this.pty_start,this.ptx_old-this.ptx_start,this.ptx_old-this.ptx_start);
 					p.Color = pencolor;
 					g.DrawEllipse(p,this.ptx_start,this.pty_start,this.ptx_new-this.ptx_start,this.ptx_new-this.ptx_start);
+					p.Dispose();
+					g.Dispose();
 				}
 				PaintItems();
 			}
@@ -669,6 +677,7 @@ namespace Painter
 			myPicture.Height = newPaint.ImageHeight;
 			imgWidth = newPaint.ImageWidth;
 			imgHeight = newPaint.ImageHeight;
+			ImgFileName = null;
 			Items.Clear();
 			myPicture.Invalidate();
 			IsSaved = false;
@@ -680,14 +689,23 @@ namespace Painter
 			if(this.openFileDialog1.ShowDialog(this) == DialogResult.OK)
 			{
 				FileName = this.openFileDialog1.FileName;
+				//打开的文件尚未保存过
+				IsSaved = false;
 				FileInfo myFile = new FileInfo(FileName);
-				if(myFile.Extension == ".pat")
+				if(myFile.Extension.ToLower() == ".pat")
 				{
 					IFormatter formatter = new BinaryFormatter();
-					Stream stream = myFile.Open(FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.ReadWrite);
-					Items.Clear();
-					this.Items = formatter.Deserialize(stream) as ArrayList;
-					stream.Close();
+					formatter.Binder = new ItemBinder();
+					Stream stream = myFile.Open(FileMode.Open,FileAccess.Read,FileShare.ReadWrite);
+					try
+					{
+						Items.Clear();
+						this.Items = formatter.Deserialize(stream) as ArrayList;
+					}
+					finally
+					{
+						stream.Close();
+					}
 					PaintItems();
 				}
 				else
@@ -695,9 +713,10 @@ namespace Painter
 					ImgFileName = this.openFileDialog1.FileName;
 					Image img = Image.FromFile(ImgFileName);
 					
-					myPicture.Width = img.Width;
-					myPicture.Height = img.Height;
+					myPicture.Width = imgWidth = img.Width;
+					myPicture.Height = imgHeight = img.Height;
 					myPicture.CreateGraphics().DrawImageUnscaled(img,0,0);
+					img.Dispose();
 				}
 			}
 		}
@@ -759,6 +778,7 @@ namespace Painter
 			{
 				Image image = Image.FromFile(ImgFileName);
 				myPicture.CreateGraphics().DrawImage(image,0,0,imgWidth,imgHeight);
+				image.Dispose();
 			}
 			PaintItems();
 		}
@@ -818,7 +838,9 @@ namespace Painter
 		//绘制画布中的元素
 		private void PaintItems()
 		{
-			PaintItems(this.myPicture.CreateGraphics());
+			Graphics g = this.myPicture.CreateGraphics();
+			PaintItems(g);
+			g.Dispose();
 		}
 
 		private void PaintItems(Graphics g)
@@ -829,6 +851,7 @@ namespace Painter
 				myPicture.Width = imgWidth;
 				myPicture.Height = imgHeight;
 				g.DrawImage(img,0,0,imgWidth,imgHeight);
+				img.Dispose();
 			}
 			foreach(Object o in Items)
 			{
@@ -844,10 +867,10 @@ namespace Painter
 			FileName = this.saveFileDialog1.FileName;
 			FileInfo myFile = new FileInfo(FileName);
 			IsSaved = true;
-			if(myFile.Extension == ".pat")
+			if(myFile.Extension.ToLower() == ".pat")
 			{
 				IFormatter formatter = new BinaryFormatter();
-				Stream stream = myFile.Open(FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.ReadWrite);
+				Stream stream = myFile.Open(FileMode.Create,FileAccess.ReadWrite,FileShare.ReadWrite);
 				formatter.Serialize(stream,Items);
 				stream.Close();
 			}
@@ -856,14 +879,10 @@ namespace Painter
 				Bitmap image = new Bitmap(myPicture.Width,myPicture.Height);
 				Graphics g = Graphics.FromImage(image);
 				g.Clear(Color.White);
-				foreach(Object o in Items)
-				{
-					MyItem item = o as MyItem;
-					if(item!=null)
-						item.Draw(g,myPicture.BackColor);
-				}
+				//连同打开的图片一起保存
+				PaintItems(g);
 				System.Drawing.Imaging.ImageFormat iF = null;
-				switch(myFile.Extension)
+				switch(myFile.Extension.ToLower())
 				{
 					case ".bmp":
 						iF = System.Drawing.Imaging.ImageFormat.Bmp;
@@ -877,6 +896,8 @@ namespace Painter
 						break;
 				}
 				image.Save(FileName,iF);
+				g.Dispose();
+				image.Dispose();
 			}
 		}
 	}
