@@ -102,13 +102,13 @@ public class DictionaryTest : DictionaryFiles
 
 public class MainFormTest : DictionaryFiles
 {
-	void WriteDicts()
+	/// <summary>Writes dicts.ini: the definitions given, by default CEDICT and GB.</summary>
+	void WriteDicts(params DictionaryDefinition[] defs)
 	{
-		ArrayList defs = new ArrayList();
-		defs.Add(Definition("CEDICT", cedict, 65001));
-		defs.Add(Definition("GB", gb, 936));
+		if (defs.Length == 0)
+			defs = new[] { Definition("CEDICT", cedict, 65001), Definition("GB", gb, 936) };
 		using (FileStream f = new FileStream("dicts.ini", FileMode.Create))
-			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(f, defs);
+			new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(f, new ArrayList(defs));
 	}
 
 	static DictionaryDefinition Definition(string name, string file, int codePage)
@@ -164,6 +164,45 @@ public class MainFormTest : DictionaryFiles
 			Assert.True(dicts.MenuItems[1].Checked && !dicts.MenuItems[0].Checked);
 			Assert.False(Item(form, "df_menuShowBothToggle").Enabled);
 			Assert.Equal("词典 [ci2 dian3] /dictionary/\n", Shown(form));
+		}
+	}
+
+	[Fact]
+	public void MenuItemsKeepTheirDictionaryWhenOneIsSkipped()
+	{
+		WriteDicts(Definition("Gone", "gone.u8", 65001), Definition("CEDICT", cedict, 65001), Definition("GB", gb, 936));
+		Forms.Answer(d => { Forms.Press(d, "OK"); Forms.Answer(m => Forms.Press(m, "OK")); });
+		using (MainForm form = new MainForm())
+		{
+			MenuItem dicts = Item(form, "m_dictsMenuItem");
+			Assert.Equal("GB", dicts.MenuItems[1].Text);
+			foreach (MenuItem item in dicts.MenuItems)
+				Assert.False(item.Checked);
+			Clipboard.SetText("词典");
+			Forms.Call(form, "DictionaryMenuItem_Click", dicts.MenuItems[1], EventArgs.Empty);
+			Assert.True(dicts.MenuItems[1].Checked && !dicts.MenuItems[0].Checked);
+			Assert.Equal("词典 [ci2 dian3] /dictionary/\n", Shown(form));
+		}
+	}
+
+	[Fact]
+	public void ABadDictionaryFileIsLoadedAgainOnceMended()
+	{
+		WriteDicts();
+		using (MainForm form = new MainForm())
+		{
+			MenuItem dicts = Item(form, "m_dictsMenuItem");
+			string good = File.ReadAllText(gb, Encoding.GetEncoding(936));
+			File.WriteAllText(gb, "词 [ci2] /word/\nnospaceorslash\n", Encoding.GetEncoding(936));
+			Clipboard.SetText("词");
+			Forms.Answer(d => Forms.Press(d, "OK"));
+			Forms.Call(form, "DictionaryMenuItem_Click", dicts.MenuItems[1], EventArgs.Empty);
+			Assert.Equal("", Shown(form));
+
+			File.WriteAllText(gb, good, Encoding.GetEncoding(936));
+			Forms.Call(form, "DictionaryMenuItem_Click", dicts.MenuItems[1], EventArgs.Empty);
+			Assert.True(dicts.MenuItems[1].Checked);
+			Assert.Equal("词 [ci2] /word/\n词典 [ci2 dian3] /dictionary/\n", Shown(form));
 		}
 	}
 
@@ -293,6 +332,7 @@ public class MainFormTest : DictionaryFiles
 			Forms.Click(form, "m_manageDictionariesMenuItem_Click");
 
 			Assert.Equal(2, Forms.Get<ArrayList>(form, "m_dictDefs").Count);
+			Assert.Equal("CEDICT", ((DictionaryDefinition)Forms.Get<ArrayList>(form, "m_dictDefs")[0]).Language);
 			MenuItem dicts = Item(form, "m_dictsMenuItem");
 			for (int i = 1; i >= 0; i--)
 			{
@@ -326,6 +366,14 @@ public class MainFormTest : DictionaryFiles
 			Assert.True(Item(form, "m_dictsMenuItem").MenuItems[1].Checked);
 			form.Lookup("字典");
 			Assert.Equal("典 [dian3] /canon/\n", Shown(form));
+		}
+		// the saved dictionary is no longer listed: the first one is loaded
+		WriteDicts(Definition("CEDICT", cedict, 65001));
+		using (MainForm form = new MainForm())
+		{
+			Assert.True(Item(form, "m_dictsMenuItem").MenuItems[0].Checked);
+			form.Lookup("中国");
+			Assert.Equal("国 [guo2] /country/nation/\n", Shown(form));
 		}
 	}
 

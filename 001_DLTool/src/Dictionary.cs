@@ -31,7 +31,7 @@ namespace DLTool
 
 		public override int GetHashCode()
 		{
-			return Language.GetHashCode() ^ Filename.GetHashCode() ^ CodePage.GetHashCode();
+			return Filename.GetHashCode() ^ CodePage.GetHashCode();
 		}
 	}
 
@@ -307,7 +307,10 @@ namespace DLTool
                                     if (s.Length < text.Length)
                                         continue;
                                     if (s.ToLower().IndexOf(text) >= 0)
+                                    {
                                         res.Add(e);
+                                        break;
+                                    }
                                 }
                             }
                             return res;
@@ -447,7 +450,10 @@ namespace DLTool
                                     if (s.Length < text.Length)
                                         continue;
                                     if (s.ToLower().IndexOf(text) >= 0)
+                                    {
                                         res.Add(e);
+                                        break;
+                                    }
                                 }
                             }
                             return res;
@@ -467,6 +473,7 @@ namespace DLTool
 		public void LoadFile(string file,int codePage)
 		{
 			m_list.Clear();
+			m_canLookup = false;
 			CodePage = codePage;
 
 			Encoding en = Encoding.GetEncoding(CodePage);
@@ -484,6 +491,8 @@ namespace DLTool
 			}
 			int count = 0;
 			Trace.WriteLine("Displaying first 20 entries", "Dictionary");
+			try
+			{
             #region Unicode_UTF-8
             if (CodePage == 65001) // utf-8			
             {
@@ -575,7 +584,11 @@ namespace DLTool
                 }
             }
             #endregion
-			reader.Close();
+			}
+			finally
+			{
+				reader.Close();
+			}
 
 			Trace.WriteLine("Scanned " + count + " dictionary entries", "Dictionary");
 

@@ -51,7 +51,13 @@ namespace DLTool
 			DictionaryDefinitions = new System.Collections.ArrayList(dictDefs);
             foreach (object definition in dictDefs)
             {
-                m_listBox.Items.Add(new DictDefListItem(definition as DictionaryDefinition));
+                // edit copies, so that a cancel leaves the definitions as they were
+                DictionaryDefinition def = definition as DictionaryDefinition;
+                DictionaryDefinition copy = new DictionaryDefinition();
+                copy.Language = def.Language;
+                copy.Filename = def.Filename;
+                copy.CodePage = def.CodePage;
+                m_listBox.Items.Add(new DictDefListItem(copy));
             }
 		}
 
@@ -336,6 +342,9 @@ namespace DLTool
 					item.DictDef.CodePage = Int32.Parse(m_codePageTextBox.Text);
 				}
 				catch (FormatException)
+				{
+				}
+				catch (OverflowException)
 				{
 				}
 			}

@@ -415,7 +415,7 @@ namespace DLTool
 			DictionaryDefinition dictDef = null;
 			int i = 0;
 			for (i = 0; i < m_dictDefs.Count; i++)
-				if (m_dictsMenuItem.MenuItems[i] == sender)
+				if (m_dictDefs[i] == menuItem.Tag)
 					break;
 			Debug.Assert(i != m_dictDefs.Count);
 			dictDef = m_dictDefs[i] as DictionaryDefinition;
@@ -590,7 +590,7 @@ namespace DLTool
 					}
 				}
 			}
-			else if ( m_dictDefs.Count > 0 )
+			if ( !found && m_dictDefs.Count > 0 )
 				SetDictionary(m_dictDefs[0] as DictionaryDefinition);
 
 			Trace.WriteLine("Font: " + options.Font.ToString(), "DLTool");
@@ -689,6 +689,7 @@ namespace DLTool
 					menuItem.ShowShortcut = true;
 				}
 				menuItem.Text = def.Language;
+				menuItem.Tag = def;
 				menuItem.Click += new System.EventHandler(this.DictionaryMenuItem_Click);
 				m_dictsMenuItem.MenuItems.Add(curIndex, menuItem);
 				curIndex ++;
@@ -729,6 +730,7 @@ namespace DLTool
 					if (m_currentDictDef != null && m_currentDictDef.Equals(m_dictDefs[i]))
 					{
 						m_dictsMenuItem.MenuItems[i].Checked = true;
+						m_currentDictDef = m_dictDefs[i] as DictionaryDefinition;
 						break;
 					}
 				}
@@ -759,8 +761,8 @@ namespace DLTool
 			{
 				m_dictionary.LoadFile(def.Filename, def.CodePage);
 				// check the newly loaded dictionary, uncheck the last one
-				for (int i = 0; i < m_dictDefs.Count; i++)
-					if (i == newDictIndex)
+				for (int i = 0; i < m_dictsMenuItem.MenuItems.Count; i++)
+					if (m_dictsMenuItem.MenuItems[i].Tag == def)
 						m_dictsMenuItem.MenuItems[i].Checked = true;
 					else
 						m_dictsMenuItem.MenuItems[i].Checked = false;
@@ -768,6 +770,8 @@ namespace DLTool
 			catch (System.IO.FileLoadException)
 			{
 				MessageBox.Show("Bad dictionary file - " + def.Filename);
+				// not loaded: no dictionary is current
+				def = null;
 			}
 						
 			if( m_dictionary.CodePage == 65001 )
