@@ -131,6 +131,13 @@ public class WebBrowserTest : IDisposable
 		Assert.Equal("", Tabs.SelectedTab.Text);
 		Forms.Click(form, "btnCloseCurrent_Click");
 		Assert.Equal(1, Tabs.TabCount);
+
+		// a page that completes behind the current tab names its own tab only
+		Toolbar("tbb_New");
+		((AxSHDocVw.AxWebBrowser)Tabs.TabPages[0].Controls[0]).Navigate(b);
+		Assert.Equal("Page B", Tabs.TabPages[0].Text);
+		Assert.Equal("", Tabs.SelectedTab.Text);
+		Assert.Equal("about:blank", Address.Text);
 	}
 
 	static Point Center(Rectangle r)
@@ -160,7 +167,7 @@ public class WebBrowserTest : IDisposable
 	}
 
 	[Fact]
-	public void PageOpensWindowsInNewTabsAndClosesTheForm()
+	public void PageOpensWindowsInNewTabsAndClosesThemOrTheForm()
 	{
 		Type("javascript:window.open('" + a + "')", '\r');
 		Assert.Equal(2, Tabs.TabCount);
@@ -174,6 +181,9 @@ public class WebBrowserTest : IDisposable
 		Forms.Click(form, "menuEditPaste_Click");
 		Assert.Equal("Text of Page A", Tabs.SelectedTab.Controls[0].Controls[0].Text);
 
+		Type("javascript:window.close()", '\r');
+		Assert.Equal(1, Tabs.TabCount);
+		Assert.True(form.Visible);
 		Type("javascript:window.close()", '\r');
 		Assert.False(form.Visible);
 		Assert.Equal(new[] { a }, File.ReadAllLines(list));

@@ -234,7 +234,7 @@ namespace WebBrowser
 			// menu_FileExit
 			// 
 			this.menu_FileExit.Index = 6;
-			this.menu_FileExit.Shortcut = System.Windows.Forms.Shortcut.CtrlX;
+			this.menu_FileExit.Shortcut = System.Windows.Forms.Shortcut.AltF4;
 			this.menu_FileExit.Text = "退出(&C)";
 			this.menu_FileExit.Click += new System.EventHandler(this.menu_FileExit_Click);
 			// 
@@ -715,16 +715,22 @@ namespace WebBrowser
 		// 关闭窗口时由Browser事件触发
 		private void mainBrowser_WindowClosing(object sender, AxSHDocVw.DWebBrowserEvents2_WindowClosingEvent e)
 		{
-			Close();
+			//有多个页时只关闭该页
+			if(mainTabCtrl.TabCount>1)
+				((Control)sender).Parent.Dispose();
+			else
+				Close();
 		}
 
 		private void mainBrowser_NavigateComplete2(object sender, AxSHDocVw.DWebBrowserEvents2_NavigateComplete2Event e)
 		{
 			System.Windows.Forms.Cursor.Current=Cursors.Default;
-			HTMLDocument doc= (HTMLDocument)GetDocument();
-			comboAddress.Text=doc.url;
-			this.mainTabCtrl.SelectedTab.Text=doc.title;
-			this.mainTabCtrl.SelectedTab.ToolTipText=doc.title;
+			AxSHDocVw.AxWebBrowser browser=(AxSHDocVw.AxWebBrowser)sender;
+			HTMLDocument doc= (HTMLDocument)browser.Document;
+			if(browser==GetCurrentBrowser())
+				comboAddress.Text=doc.url;
+			((TabPage)browser.Parent).Text=doc.title;
+			((TabPage)browser.Parent).ToolTipText=doc.title;
 			if(!this.VisitedList.Contains(doc.url))
 				this.VisitedList.Add(doc.url);
 		}
@@ -958,7 +964,7 @@ namespace WebBrowser
 		//当空白处双击时，创建新页面
 		private void MainForm_DoubleClick(object sender, System.EventArgs e)
 		{
-			if(mainTabCtrl.ClientRectangle.Contains(this.PointToClient(System.Windows.Forms.Cursor.Position)))
+			if(mainTabCtrl.ClientRectangle.Contains(this.mainTabCtrl.PointToClient(System.Windows.Forms.Cursor.Position)))
 			{
 				IsSolved=false;
 				mainTabCtrl_DoubleClick(sender,e);
