@@ -56,6 +56,14 @@ public class PainterTest : IDisposable
 		Forms.Call(form, handler, canvas, new MouseEventArgs(button, 1, 0, 0, 0));
 	}
 
+	/// <summary>Picks a file in the dialog that the menu item opens.</summary>
+	void Choose(string handler, string dialog, string button, string file)
+	{
+		Forms.Get<FileDialog>(form, dialog).FileName = file;
+		Forms.Answer(d => Forms.Press(d, button));
+		Forms.Click(form, handler);
+	}
+
 	void Draw(string tool, int x1, int y1, int x2, int y2)
 	{
 		Tool(tool);
@@ -134,23 +142,17 @@ public class PainterTest : IDisposable
 		Draw("tbb_Circle", 400, 100, 460, 130);
 		string pat = Path.Combine(folder, "a.pat"), bmp = Path.Combine(folder, "a.bmp");
 
-		Forms.Get<SaveFileDialog>(form, "saveFileDialog1").FileName = pat;
-		Forms.Answer(d => Forms.Press(d, "Save"));
-		Forms.Click(form, "menu_FileSave_Click");
+		Choose("menu_FileSave_Click", "saveFileDialog1", "Save", pat);
 		Draw("tbb_Rect", 200, 50, 300, 120);
 		Forms.Click(form, "menu_FileSave_Click");
 		Forms.Click(form, "menu_EditClear_Click");
 		Assert.Empty(Items);
-		Forms.Get<OpenFileDialog>(form, "openFileDialog1").FileName = pat;
-		Forms.Answer(d => Forms.Press(d, "Open"));
-		Forms.Click(form, "menu_FileOpen_Click");
+		Choose("menu_FileOpen_Click", "openFileDialog1", "Open", pat);
 		Assert.Equal(3, Items.Count);
 		Assert.Equal(110, ((MyLine)Items[0]).X2);
 		Assert.Equal(160, ((MyCircle)Items[1]).Y2);
 
-		Forms.Get<SaveFileDialog>(form, "saveFileDialog1").FileName = bmp;
-		Forms.Answer(d => Forms.Press(d, "Save"));
-		Forms.Click(form, "menu_FileSaveAs_Click");
+		Choose("menu_FileSaveAs_Click", "saveFileDialog1", "Save", bmp);
 		using (Bitmap image = new Bitmap(bmp))
 		{
 			Assert.Equal(new Size(800, 600), image.Size);
@@ -159,9 +161,7 @@ public class PainterTest : IDisposable
 			Assert.Equal(Color.Black.ToArgb(), image.GetPixel(430, 100).ToArgb());
 		}
 
-		Forms.Get<OpenFileDialog>(form, "openFileDialog1").FileName = bmp;
-		Forms.Answer(d => Forms.Press(d, "Open"));
-		Forms.Click(form, "menu_FileOpen_Click");
+		Choose("menu_FileOpen_Click", "openFileDialog1", "Open", bmp);
 		Assert.Equal(bmp, Forms.Get<string>(form, "ImgFileName"));
 
 		// a picture keeps its size; after it is opened 保存 asks where, and an export holds the picture
@@ -172,18 +172,14 @@ public class PainterTest : IDisposable
 				g.Clear(Color.Blue);
 			blue.Save(picture, System.Drawing.Imaging.ImageFormat.Bmp);
 		}
-		Forms.Get<OpenFileDialog>(form, "openFileDialog1").FileName = picture;
-		Forms.Answer(d => Forms.Press(d, "Open"));
-		Forms.Click(form, "menu_FileOpen_Click");
+		Choose("menu_FileOpen_Click", "openFileDialog1", "Open", picture);
 		Forms.Click(form, "menu_EditClear_Click");
 		Draw("tbb_Line", 10, 20, 110, 20);
 		bool asked = false;
 		Forms.Answer(d => { asked = true; d.Close(); });
 		Forms.Click(form, "menu_FileSave_Click");
 		Assert.True(asked);
-		Forms.Get<SaveFileDialog>(form, "saveFileDialog1").FileName = copy;
-		Forms.Answer(d => Forms.Press(d, "Save"));
-		Forms.Click(form, "menu_FileSaveAs_Click");
+		Choose("menu_FileSaveAs_Click", "saveFileDialog1", "Save", copy);
 		using (Bitmap image = new Bitmap(copy))
 		{
 			Assert.Equal(new Size(200, 150), image.Size);
