@@ -46,14 +46,6 @@ namespace Painter
 		private int ptx_old,pty_old,ptx_new,pty_new,ptx_start,pty_start;
 		private int movex_old,movey_old,movex_new,movey_new,movex_start,movey_start;
 
-		private enum ClickState
-		{
-			Free,
-			DrawBusy,
-			MoveBusy,
-			RotateBusy
-		}
-
 		//鼠标自身的状态
 		private ClickState CursorState = ClickState.Free;
 
