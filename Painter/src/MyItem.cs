@@ -149,7 +149,7 @@ namespace Painter.Common
 			}
 			else
 			{
-				float k = ((float)y2 - (float)y1) / ((float)x2 - (float)x1);
+				float k = (y2 - y1) / (x2 - x1);
 				if (k == 0)
 				{
 					if (pty > y1 - error - OFFSET && pty < y1 + error + OFFSET)

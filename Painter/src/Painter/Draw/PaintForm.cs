@@ -473,8 +473,7 @@ namespace Painter
 
 		private void myPicture_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
-			Point currentPoint = Cursor.Position;
-			currentPoint = this.myPicture.PointToClient(currentPoint);
+			Point currentPoint = this.myPicture.PointToClient(Cursor.Position);
 			this.sbp_Coord.Text = string.Format("({0},{1})",currentPoint.X,currentPoint.Y);
 			if(tbb_Cursor.Pushed && CursorState == ClickState.MoveBusy)
 			{
@@ -607,8 +606,7 @@ namespace Painter
 					Point currentPoint = myPicture.PointToClient(Cursor.Position);
 					ptx_new = currentPoint.X;
 					pty_new = currentPoint.Y;
-					ItemType itemType = ItemType.Line;
-					MyItem item = ItemFactory.CreateItem(itemType,new object[]{ptx_start,pty_start,ptx_new,pty_new,pencolor,penwidth,penstyle});
+					MyItem item = ItemFactory.CreateItem(ItemType.Line,new object[]{ptx_start,pty_start,ptx_new,pty_new,pencolor,penwidth,penstyle});
 					Items.Add(item);
 				}
 			}
@@ -630,8 +628,7 @@ namespace Painter
 					Point currentPoint = myPicture.PointToClient(Cursor.Position);
 					ptx_new = currentPoint.X;
 					pty_new = currentPoint.Y;
-					ItemType itemType = ItemType.RectAngle;
-					MyItem item = ItemFactory.CreateItem(itemType,new object[]{ptx_start,pty_start,ptx_new,pty_new,pencolor,penwidth,penstyle});
+					MyItem item = ItemFactory.CreateItem(ItemType.RectAngle,new object[]{ptx_start,pty_start,ptx_new,pty_new,pencolor,penwidth,penstyle});
 					Items.Add(item);
 				}
 			}
@@ -653,8 +650,7 @@ namespace Painter
 					Point currentPoint = myPicture.PointToClient(Cursor.Position);
 					ptx_new = currentPoint.X;
 					pty_new = currentPoint.Y;
-					ItemType itemType = ItemType.Circle;
-					MyItem item = ItemFactory.CreateItem(itemType,new object[]{ptx_start,pty_start,ptx_new,pty_start+ptx_new-ptx_start,pencolor,penwidth,penstyle});
+					MyItem item = ItemFactory.CreateItem(ItemType.Circle,new object[]{ptx_start,pty_start,ptx_new,pty_start+ptx_new-ptx_start,pencolor,penwidth,penstyle});
 					Items.Add(item);
 				}
 			}
