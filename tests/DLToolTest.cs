@@ -215,7 +215,7 @@ public class MainFormTest : DictionaryFiles
 			Clipboard.SetText("國家中文");
 			string[][] modes = {
 				new[] { "m_exactMatchMenuItem_Click", "m_exactMatchMenuItem", "國家中文 -- not found in dictionary" },
-				new[] { "menuItem7_Click", "m_subphraseMatchMenuItem", "國家 [guo2 jia1] /country/state/\n中文 [Zhong1 wen2] /Chinese language/\n" },
+				new[] { "m_subphraseMatchMenuItem_Click", "m_subphraseMatchMenuItem", "國家 [guo2 jia1] /country/state/\n中文 [Zhong1 wen2] /Chinese language/\n" },
 				new[] { "m_subMatchMenuItem_Click", "m_subMatchMenuItem", "國 [guo2] /country/nation/\n" },
 				new[] { "m_looseMatchMenuItem_Click", "m_looseMatchMenuItem", "國家中文 -- not found in dictionary" },
 				new[] { "m_reverseLookupMenuItem_Click", "m_reverseLookupMenuItem", "國家中文 -- not found in dictionary" },

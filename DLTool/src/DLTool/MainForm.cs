@@ -230,7 +230,7 @@ namespace DLTool
 			// 
 			this.m_subphraseMatchMenuItem.Index = 6;
 			this.m_subphraseMatchMenuItem.Text = "匹配子段落";
-			this.m_subphraseMatchMenuItem.Click += new System.EventHandler(this.menuItem7_Click);
+			this.m_subphraseMatchMenuItem.Click += new System.EventHandler(this.m_subphraseMatchMenuItem_Click);
 			// 
 			// m_subMatchMenuItem
 			// 
@@ -497,7 +497,7 @@ namespace DLTool
 			Lookup(GetClipText());
 		}
 
-		private void menuItem7_Click(object sender, System.EventArgs e)
+		private void m_subphraseMatchMenuItem_Click(object sender, System.EventArgs e)
 		{
 			SetMatchMode(Dictionary.MatchMode.Subphrases);
 			Lookup(GetClipText());
