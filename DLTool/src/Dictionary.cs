@@ -481,7 +481,7 @@ namespace DLTool
 			StreamReader reader;
 			try
 			{
-				reader = new StreamReader(file, Encoding.GetEncoding(CodePage));
+				reader = new StreamReader(file, en);
 			}
 			catch (FileNotFoundException)
 			{

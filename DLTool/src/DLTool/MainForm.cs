@@ -365,9 +365,7 @@ namespace DLTool
 			IDataObject ClipData = Clipboard.GetDataObject();
 			if (ClipData != null && ClipData.GetDataPresent(DataFormats.UnicodeText)) 
 			{
-				string clip = ClipData.GetData(DataFormats.UnicodeText).ToString();
-				clip = clip.Trim();
-				return clip;	               
+				return ClipData.GetData(DataFormats.UnicodeText).ToString().Trim();
 			}
 			return String.Empty;
 		}

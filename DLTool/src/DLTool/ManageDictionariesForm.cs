@@ -7,7 +7,7 @@ using System.IO;
 namespace DLTool
 {
 	/// <summary>
-	/// Procides the GUI window to manage the dictionary definitions.
+	/// Provides the GUI window to manage the dictionary definitions.
 	/// </summary>
 	public class ManageDictionariesForm : System.Windows.Forms.Form
 	{
