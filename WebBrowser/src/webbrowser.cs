@@ -630,10 +630,7 @@ namespace WebBrowser
 			try
 			{
 				if(mainTabCtrl.SelectedTab.Controls.Count>0)
-				{
-					AxSHDocVw.AxWebBrowser curWebBrowser = (AxSHDocVw.AxWebBrowser)mainTabCtrl.SelectedTab.Controls[0];
-					return curWebBrowser;
-				}
+					return (AxSHDocVw.AxWebBrowser)mainTabCtrl.SelectedTab.Controls[0];
 				else
 					return null;
 			}
@@ -650,10 +647,7 @@ namespace WebBrowser
 				AxSHDocVw.AxWebBrowser curWebBrowser=GetCurrentBrowser();
 
 				if(curWebBrowser!=null)
-				{
-					mshtml.HTMLDocument htmlDoc=(mshtml.HTMLDocument)curWebBrowser.Document;
-					return htmlDoc;
-				}
+					return (mshtml.HTMLDocument)curWebBrowser.Document;
 				return null;
 			}
 			catch
