@@ -125,7 +125,7 @@ namespace ZalraFen.MailServer
 						  string[] arr = str.Split(' ');
 						  string userName = arr[1];
 						  string passWord = arr[2];
-						  string strcmd;
+						  string reply;
 						  if( IsSafeArgument(userName) && IsSafeArgument(passWord) )
 						  {
 							  psi.Arguments = String.Format("add {0} /createuser {1}", userName, passWord );
@@ -134,20 +134,20 @@ namespace ZalraFen.MailServer
 							  string strret = p.StandardOutput.ReadToEnd();
 							  p.Close();
 							  if( strret.IndexOf("successfully") < 0 )
-								  strcmd = "Create User Fail!";
+								  reply = "Create User Fail!";
 							  else
-								  strcmd = "Create User OK!";
+								  reply = "Create User OK!";
 						  }
 						  else
-							  strcmd = "Create User Fail!";
-						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( strcmd );
+							  reply = "Create User Fail!";
+						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( reply );
 						  ns.Write(WriteBytes,0,WriteBytes.Length);
 					  }
 					  else if( str.IndexOf("Delete") == 0 )
 					  {
 						  string[] arr = str.Split(' ');
 						  string userName = arr[1];
-						  string strcmd;
+						  string reply;
 						  if( IsSafeArgument(userName) )
 						  {
 							  psi.Arguments = String.Format("del {0} /deleteuser", userName );
@@ -156,13 +156,13 @@ namespace ZalraFen.MailServer
 							  string strret = p.StandardOutput.ReadToEnd();
 							  p.Close();
 							  if( strret.IndexOf("successfully") < 0 )
-								  strcmd = "Delete User Fail!";
+								  reply = "Delete User Fail!";
 							  else
-								  strcmd = "Delete User OK!";
+								  reply = "Delete User OK!";
 						  }
 						  else
-							  strcmd = "Delete User Fail!";
-						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( strcmd );
+							  reply = "Delete User Fail!";
+						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( reply );
 						  ns.Write(WriteBytes,0,WriteBytes.Length);
 					  }
 					  else if( str.IndexOf("ChangePwd") == 0 )
@@ -170,7 +170,7 @@ namespace ZalraFen.MailServer
 						  string[] arr = str.Split(' ');
 						  string userName = arr[1];
 						  string passWord = arr[2];
-						  string strcmd;
+						  string reply;
 						  if( IsSafeArgument(userName) && IsSafeArgument(passWord) )
 						  {
 							  psi.Arguments = String.Format("changepwd {0} {1}", userName, passWord );
@@ -179,13 +179,13 @@ namespace ZalraFen.MailServer
 							  string strret = p.StandardOutput.ReadToEnd();
 							  p.Close();
 							  if( strret.IndexOf("problem") < 0 )
-								  strcmd = "ChangePwd OK!";
+								  reply = "ChangePwd OK!";
 							  else
-								  strcmd = "ChangePwd Fail!";
+								  reply = "ChangePwd Fail!";
 						  }
 						  else
-							  strcmd = "ChangePwd Fail!";
-						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( strcmd );
+							  reply = "ChangePwd Fail!";
+						  Byte[] WriteBytes = System.Text.Encoding.ASCII.GetBytes( reply );
 						  ns.Write(WriteBytes,0,WriteBytes.Length);
 					  }
 				  }
